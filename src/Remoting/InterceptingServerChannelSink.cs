@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Contexts;
+using System.Runtime.Remoting.Messaging;
+namespace OX.Strongbind.Remoting
+{
+    internal class InterceptingServerChannelSink : IServerChannelSink
+    {
+        private RemotingProxyGenerator proxyGenerator;
+        private IServerChannelSink next;
+        private string identifier;
+        private string property;
+       
+        public InterceptingServerChannelSink(RemotingProxyGenerator generator)
+        {
+            proxyGenerator = generator;
+        }
+
+        public void AsyncProcessResponse(IServerResponseChannelSinkStack sinkStack, object state, IMessage msg, ITransportHeaders headers, Stream stream)
+        {
+        }
+
+        public Stream GetResponseStream(IServerResponseChannelSinkStack sinkStack, object state, IMessage msg, ITransportHeaders headers)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Every remoted call ends here: the URI's last segment names the proxy and the method
+        /// name, e.g. "get_Name", is recorded. The real object is never invoked and no response
+        /// message is produced.
+        /// </summary>
+        public ServerProcessing ProcessMessage(IServerChannelSinkStack sinkStack, IMessage requestMsg, ITransportHeaders requestHeaders, Stream requestStream, out IMessage responseMsg, out ITransportHeaders responseHeaders, out Stream responseStream)
+        {
+            responseStream = null;
+            responseHeaders = null;
+            responseMsg = null;
+            string[] parameters = ((string) requestMsg.Properties["__Uri"]).Split(new char[] {'/'});
+            identifier = parameters[parameters.Length - 1];
+            property = requestMsg.Properties["__MethodName"] as string;
+            proxyGenerator.SetProperty(identifier, property);
+            return ServerProcessing.Complete;
+
+        }
+
+        public IServerChannelSink NextChannelSink
+        {
+            get
+            {
+                return this.next;
+            }
+            set
+            {
+                this.next = value;
+            }
+        }
+
+        public IDictionary Properties
+        {
+            get
+            {
+               return null;
+            }
+        }
+    }
+}
