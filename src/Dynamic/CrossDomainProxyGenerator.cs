@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Contexts;
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 
 namespace OX.Strongbind.Dynamic

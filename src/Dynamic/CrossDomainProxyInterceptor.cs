@@ -1,5 +1,5 @@
 using System;
-using Castle.Core.Interceptor;
+using Castle.DynamicProxy;
 using OX.Strongbind;
 
 namespace OX.Strongbind.Dynamic
