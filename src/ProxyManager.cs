@@ -55,7 +55,7 @@ namespace OX.Strongbind
             }
             else if(useSeparateAppDomain && type.IsInterface)
             {
-                generatedType = crossDomainGenerator.For<T>(guid, navigationPathHolder);
+                generatedType = (T)crossDomainGenerator.For(type, guid, navigationPathHolder);
             }
             else if(allowProxiesInCurrentAppDomain)
             {
@@ -85,8 +85,7 @@ namespace OX.Strongbind
 
             navigationPathHolder.ClearNavigationPath();
             // Nested reads keep the root Guid, so the pair always refers to the instance passed to
-            // CreateProxy. The path stays in its recorded form, e.g. "get_Name" when it came
-            // through the remoting sink.
+            // CreateProxy. Every proxy kind records the path by property name, e.g. "Address.City".
             return new BindingPair(objects[guid], property);
         }
 

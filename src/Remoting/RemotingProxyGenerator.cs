@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -25,17 +26,18 @@ namespace OX.Strongbind.Remoting
         {
             paths = new Dictionary<string, string>();
             roots = new Dictionary<String, Guid>();
-            // A fresh Guid channel name keeps several generators in one process from colliding on
-            // the port name.
+            // Fresh Guid channel names keep several generators in one process from colliding on
+            // the port and channel names.
             channelName = Guid.NewGuid().ToString();
             IServerChannelSinkProvider provider = new InterceptingServerChannelSinkProvider(this);
             serverChannel = new IpcServerChannel(channelName, channelName, provider);
-            // The server channel is registered and started before any proxy URI can be resolved
-            // against it.
-            ChannelServices.RegisterChannel(serverChannel, true);
-            serverChannel.StartListening(null);
-            clientChannel = new IpcChannel();
-            ChannelServices.RegisterChannel(clientChannel, true);
+            // The server channel is registered, and listens from its construction on, before any
+            // proxy URI can be resolved against it.
+            ChannelServices.RegisterChannel(serverChannel, false);
+            Hashtable clientProperties = new Hashtable();
+            clientProperties["name"] = Guid.NewGuid().ToString();
+            clientChannel = new IpcChannel(clientProperties, null, null);
+            ChannelServices.RegisterChannel(clientChannel, false);
         }
 
         public T For<T>(Guid sourceIdentifier, IPropertyAccessNotifier notifier)
