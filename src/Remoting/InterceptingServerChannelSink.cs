@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
@@ -28,18 +29,23 @@ namespace OX.Strongbind.Remoting
         }
 
         /// <summary>
-        /// Every remoted call ends here: the URI's last segment names the proxy and the method
-        /// name, e.g. "get_Name", is recorded. The real object is never invoked and no response
-        /// message is produced.
+        /// Every remoted call ends here: the URI's last segment names the proxy and a getter is
+        /// recorded by property name, e.g. "Name". The real object is never invoked; the call
+        /// returns the default of its return type.
         /// </summary>
         public ServerProcessing ProcessMessage(IServerChannelSinkStack sinkStack, IMessage requestMsg, ITransportHeaders requestHeaders, Stream requestStream, out IMessage responseMsg, out ITransportHeaders responseHeaders, out Stream responseStream)
         {
             responseStream = null;
             responseHeaders = null;
-            responseMsg = null;
+            IMethodCallMessage call = (IMethodCallMessage) requestMsg;
+            Type returnType = ((MethodInfo) call.MethodBase).ReturnType;
+            object returnValue = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+            responseMsg = new ReturnMessage(returnValue, null, 0, call.LogicalCallContext, call);
             string[] parameters = ((string) requestMsg.Properties["__Uri"]).Split(new char[] {'/'});
             identifier = parameters[parameters.Length - 1];
-            property = requestMsg.Properties["__MethodName"] as string;
+            if (!MethodMatchHelper.IsGetter(call.MethodBase))
+                return ServerProcessing.Complete;
+            property = MethodMatchHelper.PropertyNameFromGetter(call.MethodBase);
             proxyGenerator.SetProperty(identifier, property);
             return ServerProcessing.Complete;
 
