@@ -92,8 +92,9 @@ namespace OX.Strongbind
 
         public void Dispose()
         {
-            // Disposal is not guarded, so a second call runs ProxyManager.Dispose again on already
-            // cleared generators.
+            // Only the first call releases the ProxyManager; later calls do nothing.
+            if (this.disposed)
+                return;
             this.proxyManager.Dispose();
             this.disposed = true;
         }
