@@ -59,7 +59,7 @@ namespace OX.Strongbind
             }
             else if(allowProxiesInCurrentAppDomain)
             {
-                generatedType = (T)dynamicProxyGenerator.For<T>(guid, navigationPathHolder);
+                generatedType = dynamicProxyGenerator.For<T>(guid, navigationPathHolder);
             }
             else
             {

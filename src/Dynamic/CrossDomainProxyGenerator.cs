@@ -22,8 +22,7 @@ namespace OX.Strongbind.Dynamic
 
         public T For<T>(Guid identity, IPropertyAccessNotifier notifier)
         {
-            Type instanceType = typeof(T);
-            return (T)For(instanceType, identity, notifier);
+            return (T)For(typeof(T), identity, notifier);
         }
 
         public object For(Type type, Guid identity, IPropertyAccessNotifier notifier)

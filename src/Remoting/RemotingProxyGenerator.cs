@@ -56,8 +56,7 @@ namespace OX.Strongbind.Remoting
             roots.Add(uri, sourceIdentifier);
             paths.Add(uri, notifier.GetLastNavigationPath());
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(T), uri, WellKnownObjectMode.Singleton);
-            T proxy = (T)Activator.GetObject(typeof(T), String.Format("ipc://{0}/{1}", channelName, uri));
-            return proxy;
+            return (T)Activator.GetObject(typeof(T), String.Format("ipc://{0}/{1}", channelName, uri));
         }
 
         public void Dispose()
