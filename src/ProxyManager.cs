@@ -46,20 +46,20 @@ namespace OX.Strongbind
         {
             Guid guid = Guid.NewGuid();
             Type type = typeof(T);
-            T generatedType;
+            T proxy;
             // Order matters: MarshalByRefObject types always go through remoting, interfaces go
             // cross-domain only when enabled, and the in-domain DynamicProxy is the last resort.
             if (typeof(MarshalByRefObject).IsAssignableFrom(type))
             {
-                generatedType = remotingProxyGenerator.For<T>(guid, navigationPathHolder);
+                proxy = remotingProxyGenerator.For<T>(guid, navigationPathHolder);
             }
             else if(useSeparateAppDomain && type.IsInterface)
             {
-                generatedType = (T)crossDomainGenerator.For(type, guid, navigationPathHolder);
+                proxy = (T)crossDomainGenerator.For(type, guid, navigationPathHolder);
             }
             else if(allowProxiesInCurrentAppDomain)
             {
-                generatedType = dynamicProxyGenerator.For<T>(guid, navigationPathHolder);
+                proxy = dynamicProxyGenerator.For<T>(guid, navigationPathHolder);
             }
             else
             {
@@ -68,7 +68,7 @@ namespace OX.Strongbind
             // The real instance is stored only after a proxy was created, so failed creations
             // leave no entry.
             objects.Add(guid, instance);
-            return generatedType;
+            return proxy;
         }
 
         /// <summary>

@@ -41,8 +41,8 @@ namespace OX.Strongbind.Remoting
             Type returnType = ((MethodInfo) call.MethodBase).ReturnType;
             object returnValue = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
             responseMsg = new ReturnMessage(returnValue, null, 0, call.LogicalCallContext, call);
-            string[] parameters = ((string) requestMsg.Properties["__Uri"]).Split(new char[] {'/'});
-            identifier = parameters[parameters.Length - 1];
+            string[] segments = ((string) requestMsg.Properties["__Uri"]).Split(new char[] {'/'});
+            identifier = segments[segments.Length - 1];
             if (!MethodMatchHelper.IsGetter(call.MethodBase))
                 return ServerProcessing.Complete;
             property = MethodMatchHelper.PropertyNameFromGetter(call.MethodBase);

@@ -19,7 +19,7 @@ namespace OX.Strongbind.Remoting
         public IServerChannelSink CreateSink(IChannelReceiver channel)
         {
             InterceptingServerChannelSink sink = new InterceptingServerChannelSink(proxyGenerator);
-            BinaryServerFormatterSink nextSink = new BinaryServerFormatterSink(BinaryServerFormatterSink.Protocol.Other, sink, channel);
+            BinaryServerFormatterSink formatterSink = new BinaryServerFormatterSink(BinaryServerFormatterSink.Protocol.Other, sink, channel);
 
             if (next != null)
             {
@@ -27,7 +27,7 @@ namespace OX.Strongbind.Remoting
                 // forwards to it.
                 sink.NextChannelSink = next.CreateSink(channel);
             }
-            return nextSink;
+            return formatterSink;
         }
 
         public void GetChannelData(IChannelDataStore channelData)
