@@ -1,5 +1,4 @@
 using System;
-using OX.Strongbind.Dynamic;
 
 namespace OX.Strongbind
 {

@@ -1,6 +1,5 @@
 using System;
 using Castle.DynamicProxy;
-using OX.Strongbind;
 
 namespace OX.Strongbind.Dynamic
 {

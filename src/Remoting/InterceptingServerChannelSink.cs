@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
 namespace OX.Strongbind.Remoting
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
-using System.Runtime.Remoting.Proxies;
 
 namespace OX.Strongbind.Remoting
 {
