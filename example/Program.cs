@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using OX.Strongbind;
 
 namespace OX.Strongbind.Example
 {
